@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CFX_Demo_RandomDir : MonoBehaviour
+{
+	public Vector3 min = new Vector3(0, 0, 0);
+	public Vector3 max = new Vector3(0, 360, 0);
+
+	void Start()
+	{
+		// Each axis is drawn on its own within [min, max]. The defaults give only a random yaw of
+		// 0 to 360 degrees.
+		transform.eulerAngles = new Vector3(UnityEngine.Random.Range(min.x, max.x), UnityEngine.Random.Range(min.y, max.y), UnityEngine.Random.Range(min.z, max.z));
+	}
+}
