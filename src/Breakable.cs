@@ -42,7 +42,7 @@ public class Breakable : MonoBehaviour
         transform.GetComponent<SphereCollider>().enabled = false;
         foreach (Transform child in this.transform)
         {
-            Component comp = child;
+            UnityEngine.Component comp = child;
             // Every child must have a Collider; a child already holding a Rigidbody makes
             // AddComponent return null and throw.
             comp.gameObject.AddComponent<Rigidbody>();

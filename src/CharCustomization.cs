@@ -46,7 +46,7 @@ public class CharCustomization : MonoBehaviour
             hullColor.GetComponent<ColorPicker>().UnlockColor(2);
             bellyColor.GetComponent<ColorPicker>().UnlockColor(6);
         }
-        if(Settings.currentLevel >= 3) {
+        if(Settings.currentLevel >= 4) {
             eyeColor.GetComponent<ColorPicker>().UnlockColor(10);
             hullColor.GetComponent<ColorPicker>().UnlockColor(5);
             bellyColor.GetComponent<ColorPicker>().UnlockColor(2);

@@ -89,13 +89,13 @@ public class Curvature : MonoBehaviour
         foreach(Transform f in transform){
             foreach(Transform t in f)
             {
-                // The else-if means a single child sets only min or only max; with one child maxZ
-                // and maxX stay at negative infinity and the depth becomes infinite.
+                // Both bounds are checked for every block, so the first block visited can also be
+                // the farthest.
                 if(t.position.z < minZ)
                 {
                     minZ = t.position.z;
                 }
-                else if(t.position.z > maxZ)
+                if(t.position.z > maxZ)
                 {
                     maxZ = t.position.z;
                 }
@@ -103,7 +103,7 @@ public class Curvature : MonoBehaviour
                 {
                     minX = t.position.x;
                 }
-                else if (t.position.x > maxX)
+                if (t.position.x > maxX)
                 {
                     maxX = t.position.x;
                 }

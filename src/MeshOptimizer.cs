@@ -24,8 +24,8 @@ public class MeshOptimizer : MonoBehaviour
 
     void Start()
     {
-        // Only grandchildren are combined; each call still gathers every MeshFilter under this
-        // whole object.
+        // Only grandchildren are combined; each call gathers the MeshFilters under that
+        // grandchild.
         foreach (Transform parent in transform)
         {
             foreach (Transform child in parent) 
@@ -43,7 +43,7 @@ public class MeshOptimizer : MonoBehaviour
         obj.transform.position = Vector3.zero;
 
         // Create new mesh
-        MeshFilter[] allMeshes = this.GetComponentsInChildren<MeshFilter>();
+        MeshFilter[] allMeshes = obj.GetComponentsInChildren<MeshFilter>();
         CombineInstance[] combine = new CombineInstance[allMeshes.Length];
         
         for (int j = 0; j < allMeshes.Length; j++)
