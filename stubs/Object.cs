@@ -261,6 +261,18 @@ namespace UnityEngine
                 }
             }
             Component c = Attach((Component)Activator.CreateInstance(type, true));
+            // The engine's serializer leaves no script string, list or array null.
+            for (Type t = type; c is MonoBehaviour && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized)
+                    {
+                        f.SetValue(c, f.FieldType == typeof(string) ? "" : f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0)
+                            : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(f.FieldType) : null);
+                    }
+                }
+            }
             if (Host.inFrame && activeInHierarchy)
             {
                 Host.Awaken(c);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -14,12 +15,16 @@ using Xunit;
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
+    private static readonly Dictionary<FieldInfo, object> Statics = new[] { typeof(Settings), typeof(EnumsConstans), typeof(CFX_Demo_RotateCamera) }
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public)).ToDictionary(f => f, f => f.GetValue(null));
+
     protected SceneTest()
     {
         Host.Reset();
-        typeof(Settings).TypeInitializer.Invoke(null, null);
-        typeof(EnumsConstans).TypeInitializer.Invoke(null, null);
-        CFX_Demo_RotateCamera.rotating = true;
+        foreach (var field in Statics)
+        {
+            field.Key.SetValue(null, field.Value);
+        }
         Application.dataPath = Path.Combine(Path.GetTempPath(), "scene-test-" + Guid.NewGuid());
         Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources"));
     }
