@@ -35,6 +35,7 @@ public class Curvature : MonoBehaviour
     {
         if (generateRandom)
         {
+            int givenElements = elements.Count;
             bool generatedWorld = GenerateRandomLevel();
 
             // Regenerate again until a viable world is made
@@ -48,6 +49,9 @@ public class Curvature : MonoBehaviour
                     Destroy(t.gameObject);
                 }
                 createdObjects.Clear();
+                // A failed attempt's rocks, dig spots and items leave the elements too, so none is
+                // bent twice.
+                elements.RemoveRange(givenElements, elements.Count - givenElements);
 
                 // Items and devices are moved away because a failed attempt may have already
                 // placed some of them.
