@@ -172,8 +172,6 @@ namespace UnityEngine
             this.m = m;
         }
 
-        public static Matrix4x4 identity => new Matrix4x4(Num.Matrix4x4.Identity);
-
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) =>
             new Matrix4x4(Num.Matrix4x4.CreateScale(s.N) * Num.Matrix4x4.CreateFromQuaternion(q.N) * Num.Matrix4x4.CreateTranslation(pos.N));
 
