@@ -206,8 +206,6 @@ namespace UnityEngine
 
         public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        internal override bool Alive => !destroyed;
-
         public void SetActive(bool value)
         {
             if (value == activeSelfValue)

@@ -1,6 +1,5 @@
 // Stand-in for Unity's API, not the engine: the UI widgets and post-processing settings that the
 // scripts read and write, as plain state.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
