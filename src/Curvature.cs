@@ -219,9 +219,8 @@ public class Curvature : MonoBehaviour
         {
             //Fix the rotation
             float angle = (ratio * 2 - 1) * 90;
-            // Quaternion.Euler takes degrees, while rotation.y and rotation.z are quaternion
-            // components, not angles.
-            item.rotation = Quaternion.Euler(angle, item.rotation.y, item.rotation.z);
+            // The element keeps its own rotation under the tilt about the x axis.
+            item.rotation = Quaternion.Euler(angle, 0, 0) * item.rotation;
         }
     }
 

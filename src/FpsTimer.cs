@@ -32,8 +32,8 @@ public class FpsTimer : MonoBehaviour
             }
 
             frameCount = 0;
-            // The leftover time carries into the next window instead of being dropped.
-            dt -= 1.0f/updateRate;
+            // Each window starts at zero, since its frames are counted from zero too.
+            dt = 0;
         }
         transform.GetComponent<UnityEngine.UI.Text>().text = ((int)fps).ToString();
     } 

@@ -99,8 +99,8 @@ public class Menu : MonoBehaviour
         if (Settings.vSync)
         {
             framerateDropdown.GetComponent<Dropdown>().SetValueWithoutNotify(2);
-            QualitySettings.vSyncCount = 1;
         }
+        QualitySettings.vSyncCount = Settings.vSync ? 1 : 0;
 
         if (Settings.viewDistance == 20)
         {

@@ -58,8 +58,8 @@ public class Minigame : MonoBehaviour
         moveable = transform.parent;
         moveable.localPosition -= moveableVec; //move down
         // Step per frame, so that scaledAnim + 1 steps cover the whole travel; for example 0.7
-        // over 20 frames gives 0.035 per frame.
-        frameVec = moveableVec / scaledAnim;
+        // over 20 + 1 frames gives 0.0333 per frame.
+        frameVec = moveableVec / (scaledAnim + 1);
 
         bitRoadMinigame = minigameController.GetComponent<PlayerBit>();
         labyrinthMinigame = minigameController.GetComponent<PlayerControl>();
@@ -75,7 +75,7 @@ public class Minigame : MonoBehaviour
         {
             scaledAnim = FPS.GetComponent<FpsTimer>().ScaleFrames(animFrames);
             scaledPan = FPS.GetComponent<FpsTimer>().ScaleFrames(panFrames);
-            frameVec = moveableVec / scaledAnim;
+            frameVec = moveableVec / (scaledAnim + 1);
         }
 
         if (state == 2) //playing

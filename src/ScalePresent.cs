@@ -44,9 +44,9 @@ public class ScalePresent : MonoBehaviour
         originScale = transform.localScale;
         if (isActive)
         {
-            // An object starting active is shrunk to zero; the first queued toggle therefore flips
-            // it inactive.
-            transform.localScale = Vector3.zero;
+            // An object starting active is shrunk to zero on its unlocked axes; the first queued
+            // toggle therefore flips it inactive.
+            transform.localScale = new Vector3(lockX ? originScale.x : 0, lockY ? originScale.y : 0, lockZ ? originScale.z : 0);
         }
         SetActiveAll(transform, isActive);
         // Net growth fraction: growing for bouncePart and shrinking for the rest. With 0.8 this is

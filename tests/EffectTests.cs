@@ -178,11 +178,15 @@ public class PopupTests : SceneTest
     public void LockedAxesKeepTheirSize()
     {
         Fps();
-        var popup = Popup(false, ("lockY", true));
-        Host.Frames(10);
-        Assert.Equal(2, popup.transform.localScale.y);
-        Host.Frames(20);
-        Assert.Equal(new Vector3(0, 2, 0), popup.transform.localScale);
+        var closing = Popup(false, ("lockY", true));
+        var opening = Popup(true, ("lockY", true));
+        for (int i = 0; i < 30; i++)
+        {
+            Host.Frame();
+            Assert.Equal((2f, 2f), (closing.transform.localScale.y, opening.transform.localScale.y));
+        }
+        Assert.Equal(new Vector3(0, 2, 0), closing.transform.localScale);
+        Assert.Equal(new Vector3(2, 2, 2), opening.transform.localScale);
     }
 
     [Fact]

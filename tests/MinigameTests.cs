@@ -28,17 +28,19 @@ public class MinigameBoardTests : SceneTest
         Host.Frames(60);
         AssertNear(point, story.camera.transform.position);
         AssertNear((focus - point).normalized, story.camera.transform.rotation * Vector3.forward);
-        Assert.InRange(board.localPosition.y - lowered, 0.7f, 0.75f);
+        Assert.Equal(0.7f, board.localPosition.y - lowered, 4);
         Assert.True(Story.Open(Story.BillboardOf(story.device.gameObject)));
         Host.Hold(KeyCode.D);
         Host.Frames(6);
         Assert.Equal(15f * 6 / 60, bit.localPosition.x, 3);
 
+        Host.frameTime = 1f / 30f;
+        Host.Frames(16);
         story.device.ToggleMinigame();
         Host.Frames(60);
         Assert.False(story.character.GetComponent<PlayerMovement>().IsFrozen());
         AssertNear(new Vector3(0, 30, -10), story.camera.transform.position);
-        Assert.InRange(board.localPosition.y, lowered - 0.05f, lowered + 0.05f);
+        Assert.Equal(lowered, board.localPosition.y, 4);
         Host.Frames(6);
         Assert.Equal(0, bit.localPosition.x, 3);
     }
@@ -307,15 +309,16 @@ public class FpsTimerTests : SceneTest
         var timer = fps.GetComponent<FpsTimer>();
         Assert.Equal(30, timer.ScaleFrames(30));
         Host.Frames(16);
-        Assert.InRange(int.Parse(fps.GetComponent<Text>().text), 59, 60);
         Assert.True(timer.HasChanged());
+        Host.Frames(16);
+        Assert.Equal(60f, Get<float>(timer, "fps"), 2);
+        Assert.InRange(int.Parse(fps.GetComponent<Text>().text), 59, 60);
         Assert.InRange(timer.ScaleFrames(30), 59, 60);
-        Host.Frames(15);
         Assert.False(timer.HasChanged());
 
         Host.frameTime = 1f / 30f;
         Host.Frames(16);
-        Assert.InRange(int.Parse(fps.GetComponent<Text>().text), 28, 32);
-        Assert.InRange(timer.ScaleFrames(30), 28, 32);
+        Assert.Equal(30f, Get<float>(timer, "fps"), 2);
+        Assert.InRange(timer.ScaleFrames(30), 29, 30);
     }
 }

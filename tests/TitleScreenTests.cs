@@ -44,7 +44,7 @@ public class OptionsTests : SceneTest
         Assert.Equal(0.4f, title.volumeSlider.value);
         Assert.Equal(new[] { 0, 0, 0, 1, 0 }, System.Array.ConvertAll(TitleScreen.DropdownNames, d => title.dropdowns[d].value));
         Assert.False(title.settings.activeSelf || title.customizer.activeSelf || title.customizerCanvas.activeSelf);
-        Assert.Equal((30, 1366, 768), (Application.targetFrameRate, Screen.width, Screen.height));
+        Assert.Equal((30, 0, 1366, 768), (Application.targetFrameRate, QualitySettings.vSyncCount, Screen.width, Screen.height));
         Assert.Equal(20, title.camera.farClipPlane);
         Assert.Equal(new Vector3(0, 0, 19), title.camera.transform.Find("CloudRenderTarget").localPosition);
     }

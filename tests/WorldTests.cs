@@ -35,6 +35,7 @@ public class CurvedWorldTests : SceneTest
         var twin = Block(level, "Twin", new Vector3(5, 0, 12.1f));
         var tree = Make("Tree");
         tree.transform.position = new Vector3(6, 3, 12.15f);
+        tree.transform.rotation = Quaternion.Euler(0, 90, 0);
         Set(ground.GetComponent<Curvature>(), "elements", new List<Transform> { tree.transform });
         Host.Frame();
 
@@ -42,6 +43,8 @@ public class CurvedWorldTests : SceneTest
         AssertNear(Bent(Vector3.zero, 4.3f), near.transform.position);
         AssertNear(Bent(new Vector3(0, 1.6f, 0), 4.3f), stacked.transform.position);
         AssertNear(Bent(new Vector3(1, 3, 2.1f), 4.3f), tree.transform.position);
+        AssertNear(new Vector3(1, 0, 0), tree.transform.rotation * Vector3.forward);
+        AssertNear(new Vector3(0, tree.transform.position.y, tree.transform.position.z).normalized, tree.transform.rotation * Vector3.up);
         Assert.Equal(270, near.transform.eulerAngles.x, 1);
         Assert.Equal(90 * (2 * 4.2f / 4.3f - 1), far.transform.eulerAngles.x, 1);
 
