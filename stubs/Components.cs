@@ -9,9 +9,7 @@ namespace UnityEngine.Rendering
     public enum ShadowCastingMode
     {
         Off,
-        On,
-        TwoSided,
-        ShadowsOnly
+        On
     }
 }
 
@@ -178,7 +176,6 @@ namespace UnityEngine
         public Collider collider { get; }
         public Vector3 point { get; }
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public class Mesh : Object

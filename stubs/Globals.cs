@@ -31,13 +31,11 @@ namespace UnityEngine
     {
         public static int width = 1920;
         public static int height = 1080;
-        public static bool fullScreen;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -61,8 +59,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        A, C, D, F, K, M, P, S, W,
         Space,
         Escape,
         UpArrow,
@@ -102,7 +99,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         /// <summary>
-        /// Takes effect at the end of the frame: the scene is emptied and the host builds the new one.
+        /// Takes effect at the end of the frame: the scene is emptied and loadedScene names the new one.
         /// </summary>
         public static void LoadScene(int sceneBuildIndex)
         {

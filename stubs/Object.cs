@@ -179,10 +179,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public bool isStatic;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -316,11 +312,7 @@ namespace UnityEngine
 
         public Transform transform => owner.transform;
 
-        public string tag
-        {
-            get => owner.tag;
-            set => owner.tag = value;
-        }
+        public string tag => owner.tag;
 
         public override string name
         {
@@ -331,8 +323,6 @@ namespace UnityEngine
         internal override bool Alive => !destroyed && owner != null && !owner.destroyed;
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-
-        public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
     }
 
     public class Behaviour : Component

@@ -12,7 +12,7 @@ public class Story
     public const float Radius = 20, Hover = 2.3f;
     public static readonly string[] PartNames = { "WrenchPart_1", "WrenchPart_2", "DrillPart1", "DrillPart2", "ExcavatorPart_1", "ExcavatorPart_2" };
 
-    public GameObject camera, character, fx, spark, tutorial, craftingMenu, toolWheel, carriedItem, intro;
+    public GameObject camera, character, fx, spark, tutorial, craftingMenu, carriedItem, intro;
     public Collector collector;
     public Dictionary<string, GameObject> parts = new Dictionary<string, GameObject>();
     public List<GameObject> items = new List<GameObject>();
@@ -88,7 +88,7 @@ public class Story
             Make(name, null, typeof(AudioSource));
         }
 
-        toolWheel = Display("ToolWheel", 9, 6, 7, 8).gameObject;
+        Display("ToolWheel", 9, 6, 7, 8);
         craftingMenu = Display("CraftingMenu", 9, 0, 1, 2, 3, 4, 5, 6, 7, 8).gameObject;
         craftingMenu.AddComponent<ScalePresent>();
         craftingMenu.AddComponent<CraftingMenu>();
