@@ -56,6 +56,8 @@ public class CloudDynamics : MonoBehaviour
                 if (cloud.GetComponent<Renderer>().material.color.a <= 0)
                 {
                     currentClouds.Remove(cloud);
+                    // The next cloud has moved into index i, so i is visited again.
+                    i--;
                     Destroy(cloud.gameObject);
 
                     // Each removed cloud is replaced, so the count stays at numberOfClouds.
@@ -64,14 +66,14 @@ public class CloudDynamics : MonoBehaviour
             }
             else if (cloud.GetComponent<Renderer>().material.color.a <= maxSolidness)
             {
-                cloud.GetComponent<Renderer>().material.color = new Color(cloud.GetComponent<Renderer>().material.color.r, cloud.GetComponent<Renderer>().material.color.g, cloud.GetComponent<Renderer>().material.color.b, cloud.GetComponent<Renderer>().material.color.a + fadeSpeed);
+                cloud.GetComponent<Renderer>().material.color = new Color(cloud.GetComponent<Renderer>().material.color.r, cloud.GetComponent<Renderer>().material.color.g, cloud.GetComponent<Renderer>().material.color.b, Mathf.Min(cloud.GetComponent<Renderer>().material.color.a + fadeSpeed, maxSolidness));
             }
         }
     }
 
     void spawnCloud(bool respawn)
     {
-        Transform newCloud = Instantiate(cloudPrefabs[(int)randomNumber(cloudPrefabs.Count)]);
+        Transform newCloud = Instantiate(cloudPrefabs[Random.Range(0, cloudPrefabs.Count)]);
         // Parented before placement, so the position and rotation below are local to the rotating
         // field.
         newCloud.parent = gameObject.transform;

@@ -261,7 +261,7 @@ public class Curvature : MonoBehaviour
     public Vector3 CurveZVec(Vector3 point, Vector3 vec)
     {
         Vector3 gVec = GetGravityVector(point);
-        return new Vector3(vec.x, vec.z * gVec.z, vec.z * gVec.y);
+        return new Vector3(vec.x, vec.z * gVec.z, -vec.z * gVec.y);
     }
 
 	//________________ RANDOM CUBE GENERATION _____________
@@ -385,10 +385,11 @@ public class Curvature : MonoBehaviour
 				// needs at least two entries.
 				cubeRolled = UnityEngine.Random.Range(1, thisLevelPrefabs.Count);
 
-				// Where the space above is crowded, rolls are repeated until no blocker name; this
-				// loops forever if every entry from 1 on is a blocker.
+				// Where the space above is crowded or a neighbouring cell holds a blocker, rolls are
+				// repeated until no blocker name; this loops forever if every entry from 1 on is a
+				// blocker.
 				if(!IsAccessible(worldCubesCollapsed[i] + new Vector3(0, verticalSteps, 0), worldCubesCollapsed)
-					|| !IsAccessible(worldCubesCollapsed[i] + new Vector3(0, verticalSteps, 0), specialSpots)){
+					|| !IsAccessible(worldCubesCollapsed[i], specialSpots)){
 					//Do not accept blocking cubes
 					while(thisLevelPrefabs[cubeRolled].name.Contains("blocker")){
 						Debug.Log("Rolled blocker");

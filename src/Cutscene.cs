@@ -191,7 +191,7 @@ public class Cutscene : MonoBehaviour
                                 background.GetComponent<Image>().color.r,
                                 background.GetComponent<Image>().color.g,
                                 background.GetComponent<Image>().color.b,
-                                .82f - ((float)frameCount)/((float)scaledTrans)
+                                ((float)scaledTrans - (float)frameCount)/((float)scaledTrans) * .82f
                             );
 
                             text.GetComponent<Text>().color = new Color(

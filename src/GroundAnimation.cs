@@ -40,15 +40,15 @@ public class GroundAnimation : MonoBehaviour
     {
         // Needs an object named "FPS" that carries an FpsTimer, or this line throws.
         FPS = GameObject.Find("FPS").transform;
-        // The timer starts at 3 * scaledSpeed, above the 2 * scaledSpeed limit in Animate, so
-        // tiles stay still until the player first reaches them.
+        // The timer starts at int.MaxValue, above the 2 * scaledSpeed limit in Animate at any frame
+        // rate, so tiles stay still until the player first reaches them.
         scaledSpeed = speed;
         foreach (Transform child in transform)
         {
             var v = new AnimationSet()
             {
                 cube = child,
-                timer = 3 * scaledSpeed,
+                timer = int.MaxValue,
                 origin = child.position,
                 isActive = false
             };
@@ -128,7 +128,7 @@ public class GroundAnimation : MonoBehaviour
         {
             // Timer values 0 to 2 * scaledSpeed cover one full sine period. With speed 10 and
             // offset 0.2, the tile is at -0.2 at timer 5, at +0.2 at 15 and back at 0 at 20. It
-            // stops at 21.
+            // then stops at int.MaxValue, so a later rescale does not start it again.
             if (animationSet[i].timer <= 2 * scaledSpeed)
             {
                 Vector3 appliedOffset = new Vector3(0, offset * -Mathf.Sin((animationSet[i].timer) * (Mathf.PI / scaledSpeed)), 0);
@@ -143,7 +143,7 @@ public class GroundAnimation : MonoBehaviour
                 animationSet[i] = new AnimationSet()
                 {
                     cube = animationSet[i].cube,
-                    timer = animationSet[i].timer + 1,
+                    timer = animationSet[i].timer < 2 * scaledSpeed ? animationSet[i].timer + 1 : int.MaxValue,
                     origin = animationSet[i].origin,
                     isActive = animationSet[i].isActive
                 };

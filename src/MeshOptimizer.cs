@@ -83,7 +83,8 @@ public class MeshOptimizer : MonoBehaviour
             for (int i=0; i<allMeshes.Length; i++)
             {
                 combine[i].mesh = allMeshes[i].sharedMesh;
-                combine[i].transform = allMeshes[i].transform.localToWorldMatrix;
+                // Into the first member's local space, since its MeshFilter draws the result.
+                combine[i].transform = allMeshes[0].transform.worldToLocalMatrix * allMeshes[i].transform.localToWorldMatrix;
 
                 allMeshes[i].gameObject.SetActive(false);
             }

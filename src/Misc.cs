@@ -141,9 +141,7 @@ public class Misc
             {
                 collider.enabled = false;
             }
-            // Recurses through IterateChildrenStatic, so only direct children lose colliders and
-            // deeper ones are made static.
-            IterateChildrenStatic(child);
+            IterateChildrenCollider(child);
         }
     }
 

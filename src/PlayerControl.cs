@@ -86,11 +86,12 @@ public class PlayerControl : MonoBehaviour
     {
         if (hit.collider.tag == "Wall")
         {
-            // Only an hp of exactly 0 respawns; the default of -1 takes the else branch and never
-            // resets the player.
-            if (hp == 0)
+            // Each hit counts down from hp; the hit that finds the count at 0 respawns and the
+            // count starts again from hp (the decrement below takes hp + 1 down to hp). A negative
+            // hp, the default -1, never reaches 0 and never resets the player.
+            if (hpCount == 0)
             {
-                hpCount = hp;
+                hpCount = hp + 1;
                 Respawn();
             }
             else

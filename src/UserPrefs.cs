@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 
 /// <summary>
@@ -36,9 +37,9 @@ public class UserPrefs : MonoBehaviour
         // remaining settings keep their defaults.
         string[] newPrefs = prefs.Split('/');
 
-        // Parsing uses the current culture, and so does ToString in ReadSettings, so a comma
-        // decimal separator round-trips on the same machine.
-        Settings.volume = float.Parse(newPrefs[0]);
+        // Decimals are read with a dot whatever the machine's culture, as the default line and
+        // ReadSettings write them.
+        Settings.volume = float.Parse(newPrefs[0], CultureInfo.InvariantCulture);
         Settings.width = int.Parse(newPrefs[1]);
         Settings.height = int.Parse(newPrefs[2]);
         Settings.framerate = int.Parse(newPrefs[3]);
@@ -46,8 +47,8 @@ public class UserPrefs : MonoBehaviour
         Settings.viewDistance = int.Parse(newPrefs[5]);
         Settings.currentLevel = int.Parse(newPrefs[6]);
         Settings.marathonCount = int.Parse(newPrefs[7]);
-        Settings.bloomfactor = float.Parse(newPrefs[8]);
-        Settings.ccFactor = float.Parse(newPrefs[9]);
+        Settings.bloomfactor = float.Parse(newPrefs[8], CultureInfo.InvariantCulture);
+        Settings.ccFactor = float.Parse(newPrefs[9], CultureInfo.InvariantCulture);
 
         Settings.eyesColor = newPrefs[10];
         Settings.hullColor = newPrefs[11];
@@ -57,7 +58,7 @@ public class UserPrefs : MonoBehaviour
     private void ReadSettings()
     {
         prefs = "";
-        prefs += Settings.volume.ToString() + "/";
+        prefs += Settings.volume.ToString(CultureInfo.InvariantCulture) + "/";
         prefs += Settings.width.ToString() + "/";
         prefs += Settings.height.ToString() + "/";
         prefs += Settings.framerate.ToString() + "/";
@@ -65,8 +66,8 @@ public class UserPrefs : MonoBehaviour
         prefs += Settings.viewDistance.ToString() + "/";
         prefs += Settings.currentLevel.ToString() + "/";
         prefs += Settings.marathonCount.ToString() + "/";
-        prefs += Settings.bloomfactor.ToString() + "/";
-        prefs += Settings.ccFactor.ToString() + "/";
+        prefs += Settings.bloomfactor.ToString(CultureInfo.InvariantCulture) + "/";
+        prefs += Settings.ccFactor.ToString(CultureInfo.InvariantCulture) + "/";
         prefs += Settings.eyesColor + "/";
         prefs += Settings.hullColor + "/";
         prefs += Settings.bellyColor;

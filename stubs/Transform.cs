@@ -80,6 +80,15 @@ namespace UnityEngine
             }
         }
 
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get
+            {
+                System.Numerics.Matrix4x4.Invert(localToWorldMatrix.m, out var inverse);
+                return new Matrix4x4(inverse);
+            }
+        }
+
         internal Vector3 lossyScale => parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale);
 
         public Vector3 position

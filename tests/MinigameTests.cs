@@ -118,6 +118,7 @@ public class MinigameTests : SceneTest
         spawn.transform.position = new Vector3(0, 2, 0);
         Set(control, "spawnPosition", spawn.transform);
         Set(control, "hitAnimation", fx);
+        Set(control, "hp", 42);
         Host.Frame();
         control.ToggleActive();
         Host.Hold(KeyCode.W);
@@ -137,7 +138,15 @@ public class MinigameTests : SceneTest
         Assert.Equal(2, Count("Fx(Clone)"));
         Assert.NotEqual(new Vector3(0, 2, 0), ball.transform.position);
 
-        Set(control, "hp", 0);
+        // The 43rd hit respawns, and the count starts again from hp.
+        ball.SendMessage("OnControllerColliderHit", Hit("Wall", Vector3.zero));
+        Assert.Equal(new Vector3(0, 2, 0), ball.transform.position);
+        Host.Frame();
+        for (int i = 0; i < 42; i++)
+        {
+            ball.SendMessage("OnControllerColliderHit", Hit("Wall", Vector3.zero));
+        }
+        Assert.NotEqual(new Vector3(0, 2, 0), ball.transform.position);
         ball.SendMessage("OnControllerColliderHit", Hit("Wall", Vector3.zero));
         Assert.Equal(new Vector3(0, 2, 0), ball.transform.position);
 

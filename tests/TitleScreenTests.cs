@@ -25,10 +25,23 @@ public class SettingsFileTests : SceneTest
     [Fact]
     public void WithoutAFileTheDefaultLineIsWrittenAndTheDefaultsStay()
     {
-        Make("Prefs", (Transform)null, typeof(UserPrefs));
-        Host.Frame();
-        Assert.Equal("0.8/1920/1080/60/true/25/1/0/1/1/002DFF/FFFFFF/FFFFFF", Prefs());
-        Assert.Equal((0.8f, 1920, 60, true, 1, "002DFF"), (Settings.volume, Settings.width, Settings.framerate, Settings.vSync, Settings.currentLevel, Settings.eyesColor));
+        // On a machine whose culture writes decimals with a comma, too.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Make("Prefs", (Transform)null, typeof(UserPrefs));
+            Host.Frame();
+            Assert.Equal("0.8/1920/1080/60/true/25/1/0/1/1/002DFF/FFFFFF/FFFFFF", Prefs());
+            Assert.Equal((0.8f, 1920, 60, true, 1, "002DFF"), (Settings.volume, Settings.width, Settings.framerate, Settings.vSync, Settings.currentLevel, Settings.eyesColor));
+            Settings.settingsChanged = true;
+            Host.Frame();
+            Assert.Equal("0.8/1920/1080/60/True/25/1/0/1/1/002DFF/FFFFFF/FFFFFF", Prefs());
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
     }
 }
 

@@ -65,12 +65,13 @@ public class CurvedWorldTests : SceneTest
         AssertNear(new Vector3(0, -0.6f, -0.8f), curvature.GetGravityVector(new Vector3(7, 3, 4)));
         Assert.Equal((5f, 20f), (curvature.GetMidDistance(new Vector3(7, 3, 4)), curvature.GetRadius()));
         AssertNear(new Vector3(1, -1.2f, -1.6f), curvature.CurveYVec(new Vector3(0, 3, 4), new Vector3(1, 2, 0)));
+        AssertNear(new Vector3(1, -1.6f, 1.2f), curvature.CurveZVec(new Vector3(0, 3, 4), new Vector3(1, 0, 2)));
     }
 }
 
 public class MarathonWorldTests : SceneTest
 {
-    private static List<Transform> Prefabs(string set) => new[] { "Grass", "Flowers", "Bush" }
+    private static List<Transform> Prefabs(string set) => new[] { "Grass", "Flowers", "Bush", "Rock_blocker" }
         .Select(n => Host.MakePrefab(new GameObject(set + n, typeof(BoxCollider))).transform).ToList();
 
     [Fact]
@@ -109,6 +110,10 @@ public class MarathonWorldTests : SceneTest
         string levelName = ground.transform.GetChild(0).name;
         Assert.Contains(levelName, new[] { "Level1", "Level2", "Level3", "LevelSugar", "LevelHalloween" });
         Assert.InRange(ground.transform.GetChild(0).childCount, 900, 2500);
+        // No two blockers stand side by side at one height; bent, neighbours lie under 3.7 apart.
+        var blockers = ground.transform.GetChild(0).Cast<Transform>().Where(t => t.name.Contains("blocker")).Select(t => t.position).ToList();
+        Assert.NotEmpty(blockers);
+        Assert.DoesNotContain(blockers, a => blockers.Any(b => a != b && Mathf.Abs(curvature.GetMidDistance(a) - curvature.GetMidDistance(b)) < 0.2f && (a - b).magnitude < 3.7f));
         bool OnCell(Vector3 p, float above) =>
             Mathf.Abs(p.y - above) < 1e-3f && Mathf.Abs(p.x / 2.1f - System.MathF.Round(p.x / 2.1f)) < 1e-3f && Mathf.Abs(p.z / 2.1f - System.MathF.Round(p.z / 2.1f)) < 1e-3f;
         Assert.True(OnCell(character.transform.position, 2));
@@ -247,7 +252,12 @@ public class AmbienceTests : SceneTest
         Assert.Equal(origin.x, tile.position.x);
         AssertNear(farOrigin, level.transform.GetChild(0).position);
         AssertNear(stillOrigin, still.transform.GetChild(1).position);
-        Host.Frames(60);
+        // At 60 fps the timer doubles the dip's frames once measured; the far tile stays still.
+        for (int i = 0; i < 60; i++)
+        {
+            Host.Frame();
+            AssertNear(farOrigin, level.transform.GetChild(0).position);
+        }
         AssertNear(origin, tile.position, 0.05f);
         Host.Frames(40);
         AssertNear(origin, tile.position, 0.05f);
@@ -326,7 +336,8 @@ public class CloudTests : SceneTest
         var spawned = field.transform.Cast<Transform>().Where(t => t.name == "Cloud(Clone)").ToList();
         Assert.Equal(5, spawned.Count);
         Assert.All(spawned, c => Assert.InRange(c.localScale.x, 301, 601));
-        Assert.All(spawned, c => Assert.InRange(c.GetComponent<Renderer>().material.color.a, 0.8f, 0.91f));
+        // A cloud drawn within a step of the end has already started to fade.
+        Assert.All(spawned.Where(c => c.localPosition.x < 1), c => Assert.InRange(c.GetComponent<Renderer>().material.color.a, 0.8f, 0.91f));
         Assert.Equal(0.2f, field.transform.eulerAngles.y, 3);
         float x = spawned[0].localPosition.x;
         Host.Frame();
