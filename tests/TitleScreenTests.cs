@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -26,8 +27,8 @@ public class SettingsFileTests : SceneTest
     public void WithoutAFileTheDefaultLineIsWrittenAndTheDefaultsStay()
     {
         // On a machine whose culture writes decimals with a comma, too.
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
             Make("Prefs", (Transform)null, typeof(UserPrefs));
@@ -40,7 +41,7 @@ public class SettingsFileTests : SceneTest
         }
         finally
         {
-            System.Globalization.CultureInfo.CurrentCulture = culture;
+            CultureInfo.CurrentCulture = culture;
         }
     }
 }
