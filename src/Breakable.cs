@@ -42,12 +42,11 @@ public class Breakable : MonoBehaviour
         transform.GetComponent<SphereCollider>().enabled = false;
         foreach (Transform child in this.transform)
         {
-            UnityEngine.Component comp = child;
             // Every child must have a Collider; a child already holding a Rigidbody makes
             // AddComponent return null and throw.
-            comp.gameObject.AddComponent<Rigidbody>();
-            comp.GetComponent<Rigidbody>().useGravity = true;
-            comp.GetComponent<Collider>().enabled = true;
+            child.gameObject.AddComponent<Rigidbody>();
+            child.GetComponent<Rigidbody>().useGravity = true;
+            child.GetComponent<Collider>().enabled = true;
 
         }
         // Disabling this component stops a second Break through checks on enabled.
