@@ -51,13 +51,13 @@ public class ScalePresent : MonoBehaviour
         SetActiveAll(transform, isActive);
         // Net growth fraction: growing for bouncePart and shrinking for the rest. With 0.8 this is
         // 0.6, so step = origin / (20 * 0.6), giving origin / 12 per frame.
-        float code = bouncePart - (1 - bouncePart);
+        float netGrowth = bouncePart - (1 - bouncePart);
 
         scaledAnim = animFrames;
         scaledDelay = delay;
 
-        // bouncePart of 0.5 makes code zero and the factors infinite.
-        scaleFactor = new Vector3(originScale.x / (scaledAnim * code), originScale.y / (scaledAnim * code), originScale.z / (scaledAnim * code));
+        // bouncePart of 0.5 makes netGrowth zero and the factors infinite.
+        scaleFactor = new Vector3(originScale.x / (scaledAnim * netGrowth), originScale.y / (scaledAnim * netGrowth), originScale.z / (scaledAnim * netGrowth));
 
         if (lockX)
         {
@@ -78,14 +78,14 @@ public class ScalePresent : MonoBehaviour
 
     private void InitFactors()
     {
-        float code = bouncePart - (1 - bouncePart);
+        float netGrowth = bouncePart - (1 - bouncePart);
 
         // Frame counts are rescaled by FpsTimer before each queued run, keeping duration roughly
         // constant across frame rates.
         scaledAnim = FPS.GetComponent<FpsTimer>().ScaleFrames(animFrames);
         scaledDelay = FPS.GetComponent<FpsTimer>().ScaleFrames(delay);
 
-        scaleFactor = new Vector3(originScale.x / (scaledAnim * code), originScale.y / (scaledAnim * code), originScale.z / (scaledAnim * code));
+        scaleFactor = new Vector3(originScale.x / (scaledAnim * netGrowth), originScale.y / (scaledAnim * netGrowth), originScale.z / (scaledAnim * netGrowth));
 
         if (lockX)
         {
