@@ -72,9 +72,8 @@ public class GroundAnimation : MonoBehaviour
         ///if so, it will "turn on"
         for (int i = 0; i < animationSet.Count; i++)
         {
-            Vector3 diff = animationSet[i].origin;
             // Distance is measured to the tile's rest position, not its displaced one.
-            if ((playerPos - diff).magnitude <= area)
+            if ((playerPos - animationSet[i].origin).magnitude <= area)
             {
                 // The timer restarts only when the tile turns active. Standing on a tile does not
                 // restart it, so each arrival gives a single dip.
