@@ -27,8 +27,8 @@ public class CloudDynamics : MonoBehaviour
         startingPosition = startPoint.localPosition;
         endingPosition = endPoint.localPosition;
         width = startPoint.localScale.z;
-        // Only the x difference is used, so clouds drift along local x alone. Exit at line 570
-        // assumes endPoint has the larger x.
+        // Only the x difference is used, so clouds drift along local x alone. The exit check in
+        // FixedUpdate assumes endPoint has the larger x.
         normalizedDirection = new Vector3(endingPosition.x - startingPosition.x, 0, 0).normalized;
         for (int i = 0; i < numberOfClouds; i++)
         {

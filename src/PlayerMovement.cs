@@ -76,7 +76,7 @@ public class PlayerMovement : MonoBehaviour
 				camReposCounter = 0;
 			}
 
-			// Holds the old position here. Line 486 turns it into old minus new position.
+			// Holds the old position here. The end of Update turns it into old minus new position.
 			deltaMoved = transform.position;
 			Vector3 moveVec = new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"));
 
