@@ -41,7 +41,7 @@ public class FpsTimer : MonoBehaviour
     public int ScaleFrames(int frames) {
         // Scales against refFPS: at 60 fps with a reference of 30, 60 frames become 120. A result
         // of zero or less, as before the first measurement, returns the input unchanged.
-        int scaled = (int)(fps / (float)refFPS * frames);
+        int scaled = (int)(fps / refFPS * frames);
         if(scaled > 0) {
             return scaled;
         }
